@@ -16,6 +16,18 @@ public partial class SPDataLayer
         return GetListItems(SiteAddress, ListName, Query);
     }
 
+    public ListItemCollection GetListItems(Uri SiteAddress, string ListName, CamlQuery Query)
+    {
+        using (ClientContext currentContext = new ClientContext(SiteAddress))
+        {
+            List List = currentContext.Web.Lists.GetByTitle(ListName);
+            ListItemCollection Items = List.GetItems(Query);
+            currentContext.Load(Items);
+            currentContext.ExecuteQuery();
+            return Items;
+        }
+    }
+
     #region Email and SMS services
 
     public bool SendSMS(string SMSServerIP, string SMSServerPort, string PhoneNumber, string Message)
@@ -29,9 +41,8 @@ public partial class SPDataLayer
             builder.Port = Convert.ToInt32(SMSServerPort);
 
             // The %2B prefix is an encoded plus sign placed before the number. PhoneNumber and
-            // Message are joined in as they are, so an ampersand or equals sign in the text would
-            // add or split query parameters.
-            builder.Query = string.Format(@"PhoneNumber=%2B" + PhoneNumber + "&Text=" + Message);
+            // Message are escaped, so an ampersand or equals sign in the text stays in its parameter.
+            builder.Query = string.Format(@"PhoneNumber=%2B" + Uri.EscapeDataString(PhoneNumber) + "&Text=" + Uri.EscapeDataString(Message));
 
             System.Net.WebProxy proxy = new System.Net.WebProxy();
 
@@ -71,7 +82,7 @@ public partial class SPDataLayer
         object UserToken = mail;
         SmtpClient smtp = new SmtpClient(SMTPHostIP);
         smtp.Port = Convert.ToInt32(SMTPHostPort);
-        smtp.UseDefaultCredentials= true;
+        smtp.Credentials = System.Net.CredentialCache.DefaultNetworkCredentials;
         smtp.SendCompleted += new SendCompletedEventHandler(smtp_SendCompleted);
         // SendAsync returns right away; a delivery failure only reaches the SendCompleted handler,
         // and the log line below records queuing, not delivery.
@@ -82,10 +93,11 @@ public partial class SPDataLayer
 
     void smtp_SendCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
     {
-        // The handler logs completion without reading e.Error or e.Cancelled, so a failed send is
-        // also logged as completed.
         MailMessage mail = e.UserState as MailMessage;
-        EventLogHandler.WriteMessageToLog("Message send completed for " + mail.To + " address.");
+        if (e.Error != null)
+            EventLogHandler.WriteMessageToLog("Message send failed for " + mail.To + " address." + Environment.NewLine + e.Error.Message, System.Diagnostics.EventLogEntryType.Warning);
+        else
+            EventLogHandler.WriteMessageToLog("Message send completed for " + mail.To + " address.");
     }
     #endregion
     
@@ -109,6 +121,8 @@ public partial class SPDataLayer
         try
         {
             Web Site = currentContext.Web;
+            currentContext.Load(Site);
+            currentContext.ExecuteQuery();
         }
         catch (Exception)
         {
