@@ -87,12 +87,12 @@ public class SPDataLayerTests
     [Fact]
     public async Task SendSMSSendsTheWholeTextToTheGateway()
     {
-        string gateway = "http://127.0.0.1:" + FreePort() + "/";
+        int port = FreePort();
         using (HttpListener listener = new HttpListener())
         {
-            listener.Prefixes.Add(gateway);
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
-            Task<bool> sent = Task.Run(() => DataLayer.SendSMS("127.0.0.1", new Uri(gateway).Port.ToString(), "385911234567", "Tom & Jerry = {friends}"));
+            Task<bool> sent = Task.Run(() => DataLayer.SendSMS("127.0.0.1", port.ToString(), "385911234567", "Tom & Jerry = {friends}"));
             Task<HttpListenerContext> request = listener.GetContextAsync();
             Assert.Same(request, await Task.WhenAny(request, Task.Delay(10000)));
             HttpListenerContext context = await request;
@@ -105,8 +105,9 @@ public class SPDataLayerTests
         Assert.Equal("Queued by the gateway", Entries().Last().Message);
 
         Assert.False(DataLayer.SendSMS("127.0.0.1", "abc", "385911234567", "Hello"));
-        Assert.StartsWith("Something went wrong while sending SMS to 385911234567", Entries().Last().Message);
-        Assert.Equal(EventLogEntryType.Warning, Entries().Last().EntryType);
+        var warning = Entries().Last();
+        Assert.StartsWith("Something went wrong while sending SMS to 385911234567", warning.Message);
+        Assert.Equal(EventLogEntryType.Warning, warning.EntryType);
     }
 
     static EventLogEntry[] SendEmailAndWait(int port, string done)
@@ -131,7 +132,9 @@ public class SPDataLayerTests
             Assert.Equal(new[] { "Message to be sent is queued for a@example.org, b@example.org address.", "Message send completed for a@example.org, b@example.org address." }, entries.Select(e => e.Message));
         }
 
-        var failed = SendEmailAndWait(FreePort(), "failed").Last();
+        var unsent = SendEmailAndWait(FreePort(), "failed");
+        Assert.DoesNotContain(unsent, e => e.Message.Contains("completed"));
+        var failed = unsent.Last();
         Assert.StartsWith("Message send failed for a@example.org, b@example.org address.", failed.Message);
         Assert.Equal(EventLogEntryType.Warning, failed.EntryType);
     }
