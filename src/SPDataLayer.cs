@@ -34,7 +34,7 @@ public partial class SPDataLayer
     {
         try
         {
-            System.UriBuilder builder = new System.UriBuilder();
+            UriBuilder builder = new UriBuilder();
             builder.Host = SMSServerIP;
             // Convert.ToInt32 throws on a non-numeric or out-of-range port; the catch below turns
             // that into a warning and a false result.
@@ -42,11 +42,9 @@ public partial class SPDataLayer
 
             // The %2B prefix is an encoded plus sign placed before the number. PhoneNumber and
             // Message are escaped, so an ampersand or equals sign in the text stays in its parameter.
-            builder.Query = string.Format(@"PhoneNumber=%2B" + Uri.EscapeDataString(PhoneNumber) + "&Text=" + Uri.EscapeDataString(Message));
+            builder.Query = "PhoneNumber=%2B" + Uri.EscapeDataString(PhoneNumber) + "&Text=" + Uri.EscapeDataString(Message);
 
-            System.Net.WebProxy proxy = new System.Net.WebProxy();
-
-            System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(new Uri(builder.ToString()));
+            System.Net.WebRequest req = System.Net.WebRequest.Create(new Uri(builder.ToString()));
             System.Net.HttpWebResponse resp = (System.Net.HttpWebResponse)req.GetResponse();
 
             EventLogHandler.WriteMessageToLog(resp.StatusDescription);
@@ -77,16 +75,15 @@ public partial class SPDataLayer
         mail.Subject = Subject;
         mail.From = new MailAddress(FromAddress);
         mail.Body = Message;
-        // The message is passed as the user token so the completion handler can name the
-        // recipients it was sent to.
-        object UserToken = mail;
         SmtpClient smtp = new SmtpClient(SMTPHostIP);
         smtp.Port = Convert.ToInt32(SMTPHostPort);
         smtp.Credentials = System.Net.CredentialCache.DefaultNetworkCredentials;
         smtp.SendCompleted += new SendCompletedEventHandler(smtp_SendCompleted);
         // SendAsync returns right away; a delivery failure only reaches the SendCompleted handler,
         // and the log line below records queuing, not delivery.
-        smtp.SendAsync(mail, UserToken);
+        // The message is passed as the user token so the completion handler can name the
+        // recipients it was sent to.
+        smtp.SendAsync(mail, mail);
 
         EventLogHandler.WriteMessageToLog("Message to be sent is queued for " + mail.To + " address.");
     }
