@@ -159,14 +159,13 @@ public partial class SPDataLayer
 
     public List<Field> GetListColumns(Uri SiteAddress, string ListTitle)
     {
-        Microsoft.SharePoint.Client.List List = null;
         List<Field> FieldsList = new List<Field>();
 
         using (ClientContext currentContext = new ClientContext(SiteAddress))
         {
-            Microsoft.SharePoint.Client.Web Site = currentContext.Web;
-            List = Site.Lists.GetByTitle(ListTitle);
-            IEnumerable<Microsoft.SharePoint.Client.Field> Fields = currentContext.LoadQuery<Field>(List.Fields);
+            Web Site = currentContext.Web;
+            List List = Site.Lists.GetByTitle(ListTitle);
+            IEnumerable<Field> Fields = currentContext.LoadQuery(List.Fields);
             // GetByTitle is resolved on the server here, so an unknown list title surfaces as an
             // exception from ExecuteQuery.
             currentContext.ExecuteQuery();
@@ -182,23 +181,22 @@ public partial class SPDataLayer
 
     public List<Form> GetListForms(Uri SiteAddress, string ListTitle)
     {
-        Microsoft.SharePoint.Client.List List = null;
         List<Form> FormsList = new List<Form>();
 
         using (ClientContext currentContext = new ClientContext(SiteAddress))
         {
-            Microsoft.SharePoint.Client.Web Site = currentContext.Web;
-            List = Site.Lists.GetByTitle(ListTitle);
-            IEnumerable<Form> Forms = currentContext.LoadQuery<Form>(List.Forms);
+            Web Site = currentContext.Web;
+            List List = Site.Lists.GetByTitle(ListTitle);
+            IEnumerable<Form> Forms = currentContext.LoadQuery(List.Forms);
             try
             {
                 // Any failure is swallowed, leaving an empty list that looks the same as a list
                 // with no forms.
                 currentContext.ExecuteQuery();
 
-                foreach (Form field in Forms)
+                foreach (Form form in Forms)
                 {
-                    FormsList.Add(field);
+                    FormsList.Add(form);
                 }  
             }
             catch (Exception)
