@@ -45,14 +45,15 @@ public partial class SPDataLayer
             builder.Query = "PhoneNumber=%2B" + Uri.EscapeDataString(PhoneNumber) + "&Text=" + Uri.EscapeDataString(Message);
 
             System.Net.WebRequest req = System.Net.WebRequest.Create(new Uri(builder.ToString()));
-            System.Net.HttpWebResponse resp = (System.Net.HttpWebResponse)req.GetResponse();
-
-            EventLogHandler.WriteMessageToLog(resp.StatusDescription);
-            // A response other than 200 still has its status description logged above before false
-            // is returned.
-            if (resp.StatusCode != System.Net.HttpStatusCode.OK)
+            using (System.Net.HttpWebResponse resp = (System.Net.HttpWebResponse)req.GetResponse())
             {
-                return false;
+                EventLogHandler.WriteMessageToLog(resp.StatusDescription);
+                // A response other than 200 still has its status description logged above before false
+                // is returned.
+                if (resp.StatusCode != System.Net.HttpStatusCode.OK)
+                {
+                    return false;
+                }
             }
         }
         catch (Exception ex)
@@ -95,6 +96,8 @@ public partial class SPDataLayer
             EventLogHandler.WriteMessageToLog("Message send failed for " + mail.To + " address." + Environment.NewLine + e.Error.Message, System.Diagnostics.EventLogEntryType.Warning);
         else
             EventLogHandler.WriteMessageToLog("Message send completed for " + mail.To + " address.");
+        mail.Dispose();
+        ((SmtpClient)sender).Dispose();
     }
     #endregion
     

@@ -92,15 +92,19 @@ public class SPDataLayerTests
         {
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
-            Task<bool> sent = Task.Run(() => DataLayer.SendSMS("127.0.0.1", port.ToString(), "385911234567", "Tom & Jerry = {friends}"));
-            Task<HttpListenerContext> request = listener.GetContextAsync();
-            Assert.Same(request, await Task.WhenAny(request, Task.Delay(10000)));
-            HttpListenerContext context = await request;
-            Assert.Equal("+385911234567", context.Request.QueryString["PhoneNumber"]);
-            Assert.Equal("Tom & Jerry = {friends}", context.Request.QueryString["Text"]);
-            context.Response.StatusDescription = "Queued by the gateway";
-            context.Response.Close();
-            Assert.True(await sent);
+            // Each response must be closed, or the third send waits for a pooled connection.
+            for (int i = 0; i < 3; i++)
+            {
+                Task<bool> sent = Task.Run(() => DataLayer.SendSMS("127.0.0.1", port.ToString(), "385911234567", "Tom & Jerry = {friends}"));
+                Task<HttpListenerContext> request = listener.GetContextAsync();
+                Assert.Same(request, await Task.WhenAny(request, Task.Delay(10000)));
+                HttpListenerContext context = await request;
+                Assert.Equal("+385911234567", context.Request.QueryString["PhoneNumber"]);
+                Assert.Equal("Tom & Jerry = {friends}", context.Request.QueryString["Text"]);
+                context.Response.StatusDescription = "Queued by the gateway";
+                context.Response.Close();
+                Assert.True(await sent);
+            }
         }
         Assert.Equal("Queued by the gateway", Entries().Last().Message);
 
