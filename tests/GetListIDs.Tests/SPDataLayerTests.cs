@@ -138,8 +138,8 @@ public class SPDataLayerTests
 
         var unsent = SendEmailAndWait(FreePort(), "failed");
         Assert.DoesNotContain(unsent, e => e.Message.Contains("completed"));
-        var failed = unsent.Last();
+        // A quick failure can be logged before the queued line.
+        var failed = unsent.Single(e => e.EntryType == EventLogEntryType.Warning);
         Assert.StartsWith("Message send failed for a@example.org, b@example.org address.", failed.Message);
-        Assert.Equal(EventLogEntryType.Warning, failed.EntryType);
     }
 }
